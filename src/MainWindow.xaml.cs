@@ -21,6 +21,8 @@ using System.Diagnostics;
 using System.Windows.Interop;
 using System.Timers;
 using System.Resources;
+using System.Net;
+using System.Runtime.InteropServices;
 
 namespace PirnterUtility
 {
@@ -29,6 +31,34 @@ namespace PirnterUtility
     /// </summary>
     public partial class MainWindow : Window
     {
+        private string EthernetIP, EthernetPort, WIFIIPAddress, deviceSetAndRead, OSVersion, DeviceType, USBpath, RS232PortName, Resourecs, gateway;
+        // timeoutSetting: 寫入 Wi-Fi 後按鈕停用的秒數
+        private int WifiProtNo, timerCount, countTimer, timeoutSetting = 30, unitType;
+        private byte[] binData;
+        private System.Timers.Timer timer;
+        private bool isReadGNData, isWIFILoaded, isBTLoaded, isEthernetLoaded;
+        private RegistryKey rkLocalMachine = Registry.LocalMachine;
+        private List<Device> deviceList = new List<Device>();
+        // ping 找到的內網 IP 與 Mac 位址, 存取時鎖定
+        private List<Device> pingDeviceList = new List<Device>();
+        private Thread ThreadPingIP;
+        private DeviceViewModel viewmodel = new DeviceViewModel();
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            OSVersion = Environment.OSVersion.Version.Major + "." + Environment.OSVersion.Version.Minor;
+            DeviceSelect.ItemsSource = viewmodel.Device;
+            setDefaultLanguage();
+            USBRadio.IsChecked = true;
+            startPingThread();
+        }
+
+        private void Window_ContentRendered(object sender, EventArgs e)
+        {
+            registerUSBdetect();
+        }
+
         /// <summary>
         /// Sends one command to the printer over a socket and handles the reply. The channel is "E"
         /// for Ethernet or "W" for Wi-Fi. dataType picks the action. sizeCmd is sent as text for
@@ -995,6 +1025,278 @@ namespace PirnterUtility
          
             }
           
+        }
+
+        //ping 內網 x.y.z.1~254, 有回應的位址再以 ARP 取得 Mac 位址
+        public void ping()
+        {
+            string prefix = gateway.Substring(0, gateway.LastIndexOf('.') + 1);
+            using (Ping pinger = new Ping())
+            {
+                for (int i = 1; i < 255; i++)
+                {
+                    try
+                    {
+                        if (pinger.Send(prefix + i, 100).Status != IPStatus.Success)
+                            continue;
+                    }
+                    catch (PingException)
+                    {
+                        continue;
+                    }
+                    byte[] mac = new byte[6];
+                    int macLength = mac.Length;
+                    int ip = BitConverter.ToInt32(IPAddress.Parse(prefix + i).GetAddressBytes(), 0);
+                    Device device = new Device { DeviceType = "ethernet", EthernetIP = prefix + i };
+                    if (SendARP(ip, 0, mac, ref macLength) == 0)
+                        device.EthernetMac = BitConverter.ToString(mac, 0, macLength);
+                    lock (pingDeviceList)
+                        pingDeviceList.Add(device);
+                }
+            }
+        }
+
+        [DllImport("iphlpapi.dll", ExactSpelling = true)]
+        private static extern int SendARP(int destIP, int srcIP, byte[] macAddr, ref int macAddrLength);
+
+        /*選擇網路印表機: 乙太網路與 Wi-Fi 的掃描按鈕*/
+        private void ScanDeviceBtn_Click(object sender, RoutedEventArgs e)
+        {
+            List<Device> foundList;
+            lock (pingDeviceList)
+                foundList = pingDeviceList.ToList();
+            widowInitial(new ScanDeviceDialog(foundList, sender == ScanEthernetBtn ? "ethernet" : "wifi"));
+            ConnectType_SelectionChanged(sender, e);
+        }
+
+        //以目前語言的字典顯示對話框, 主視窗為其擁有者
+        private void widowInitial(Window window)
+        {
+            window.Owner = this;
+            window.Resources.MergedDictionaries.Add(Application.LoadComponent(new Uri("Language\\" + Resourecs + ".xaml", UriKind.Relative)) as ResourceDictionary);
+            window.ShowDialog();
+        }
+
+        private void setLableUnitType(int type)
+        {
+            if (type == 1)
+                LabelWidthUnitLabel.Content = this.FindResource("Inch") as String;
+            else
+                LabelWidthUnitLabel.Content = this.FindResource("MM") as String;
+        }
+
+        /*印表機回覆資料: 以逗號分隔, start 為資料標頭的長度*/
+        private string[] SplitColumnData(byte[] data, int start)
+        {
+            return System.Text.Encoding.Default.GetString(data, start, data.Length - start).Split(',');
+        }
+
+        private void SetPIColumnData(byte[] data, int start)
+        {
+            string[] column = SplitColumnData(data, start);
+            ReceiveMessageUIUpdate(ModelTxt, column[0]);
+            ReceiveMessageUIUpdate(FirmwareTxt, column[1]);
+            getPrinterSatus(Int32.Parse(column[2]));
+            getOptionDevice(Int32.Parse(column[3]));
+        }
+
+        private void SetGNColumnData(byte[] data, int start)
+        {
+            string[] column = SplitColumnData(data, start);
+            ReceiveMessageUIUpdate(SpeedTxt, column[0]);
+            ReceiveMessageUIUpdate(DensityTxt, column[1]);
+            unitType = Int32.Parse(column[2]);
+            ReceiveComboboxUIUpdate(UnitCombo, unitType);
+            ReceiveMessageUIUpdate(LabelWidthTxt, column[3]);
+            setLableUnitType(unitType);
+            isReadGNData = true;
+            WriteGNBtn.IsEnabled = true;
+        }
+
+        private void SetSensorColumnData(byte[] data, int start)
+        {
+            string[] column = SplitColumnData(data, start);
+            ReceiveComboboxUIUpdate(SensorTypeCombo, Int32.Parse(column[0]));
+            ReceiveMessageUIUpdate(SensitivityTxt, column[1]);
+        }
+
+        private void SetEhternetColumnData(byte[] data)
+        {
+            string[] column = SplitColumnData(data, 0);
+            ReceiveComboboxUIUpdate(DHCPCombo, Int32.Parse(column[0]));
+            ReceiveMessageUIUpdate(NetIPTxt, column[1]);
+            ReceiveMessageUIUpdate(NetMaskTxt, column[2]);
+            ReceiveMessageUIUpdate(NetGatewayTxt, column[3]);
+            isEthernetLoaded = true;
+            WriteNetBtn.IsEnabled = true;
+        }
+
+        private void SetWifiColumnData(byte[] data)
+        {
+            string[] column = SplitColumnData(data, 0);
+            ReceiveMessageUIUpdate(SSIDTxt, column[0]);
+            ReceiveMessageUIUpdate(WifiPasswordTxt, column[1]);
+            isWIFILoaded = true;
+            WriteWIFIBtn.IsEnabled = true;
+        }
+
+        private void SetBluetoothColumnData(byte[] data)
+        {
+            string[] column = SplitColumnData(data, 0);
+            ReceiveMessageUIUpdate(BlueNameTxt, column[0]);
+            ReceiveMessageUIUpdate(BluePinTxt, column[1]);
+            isBTLoaded = true;
+            WriteBlueBtn.IsEnabled = true;
+        }
+
+        private void SetRS232ColumnData(byte[] data)
+        {
+            ReceiveComboboxUIUpdate(BaudRateCombo, Int32.Parse(SplitColumnData(data, 0)[0]));
+        }
+
+        /*寫入印表機的 SET 指令*/
+        private byte[] ConvertGNColumntoArray(string channel)
+        {
+            return System.Text.Encoding.Default.GetBytes("SET GN " + SpeedTxt.Text + "," + DensityTxt.Text + "," + UnitCombo.SelectedIndex + "," + LabelWidthTxt.Text + "\r\n");
+        }
+
+        private byte[] ConvertSensorColumntoArray(string channel)
+        {
+            return System.Text.Encoding.Default.GetBytes("SET SENSOR " + SensorTypeCombo.SelectedIndex + "," + SensitivityTxt.Text + "\r\n");
+        }
+
+        private byte[] ConvertDeviceColumntoArray(string channel)
+        {
+            String cmd;
+            if (deviceSetAndRead == "ethernet")
+                cmd = "SET ETH " + DHCPCombo.SelectedIndex + "," + NetIPTxt.Text + "," + NetMaskTxt.Text + "," + NetGatewayTxt.Text;
+            else if (deviceSetAndRead == "wifi")
+                cmd = "SET WIFI " + SSIDTxt.Text + "," + WifiPasswordTxt.Text;
+            else
+                cmd = "SET BT " + BlueNameTxt.Text + "," + BluePinTxt.Text;
+            return System.Text.Encoding.Default.GetBytes(cmd + "\r\n");
+        }
+
+        private void setEquiryIPWindow(byte[] data)
+        {
+            MessageBoxUIUpdate(this.FindResource("PrinterIP") as String + " " + System.Text.Encoding.Default.GetString(data));
+        }
+
+        private void setEquiryBTMacWindow(byte[] data)
+        {
+            MessageBoxUIUpdate(this.FindResource("BTMacAddress") as String + " " + System.Text.Encoding.Default.GetString(data));
+        }
+
+        /*按鈕: 乙太網路以 E 連線, Wi-Fi 以 W 連線*/
+        private string getChannel()
+        {
+            if (EthernetRadio.IsChecked == true)
+                return "E";
+            else if (WIFIRadio.IsChecked == true)
+                return "W";
+            return "";
+        }
+
+        private void UpdatePIBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "PI", "SIZE PI\r\n", "READ PI\r\n", false);
+        }
+
+        private void ReadGNBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "GN", "SIZE GN\r\n", "READ GN\r\n", false);
+        }
+
+        private void WriteGNBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "SetGN", null, null, false);
+        }
+
+        private void ReadSensorBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "SENSOR", "SIZE SENSOR\r\n", "READ SENSOR\r\n", false);
+        }
+
+        private void SetSensorBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "SetSensor", null, null, false);
+        }
+
+        private void ReadNetBtn_Click(object sender, RoutedEventArgs e)
+        {
+            deviceSetAndRead = "ethernet";
+            SocketConnectAndSendCmd(getChannel(), "DV", "SIZE ETH\r\n", "READ ETH\r\n", false);
+        }
+
+        private void WriteNetBtn_Click(object sender, RoutedEventArgs e)
+        {
+            deviceSetAndRead = "ethernet";
+            SocketConnectAndSendCmd(getChannel(), "SetDevice", null, null, false);
+        }
+
+        private void DefaultNetSettingBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "Default", "DEFAULT ETH\r\n", null, false);
+        }
+
+        private void SearchDHCPIPBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "IP", "SIZE IP\r\n", "READ IP\r\n", false);
+        }
+
+        private void LoadWIFIBtn_Click(object sender, RoutedEventArgs e)
+        {
+            deviceSetAndRead = "wifi";
+            SocketConnectAndSendCmd(getChannel(), "DV", "SIZE WIFI\r\n", "READ WIFI\r\n", false);
+        }
+
+        private void WriteWIFIBtn_Click(object sender, RoutedEventArgs e)
+        {
+            deviceSetAndRead = "wifi";
+            SocketConnectAndSendCmd(getChannel(), "SetDevice", null, null, true);
+        }
+
+        private void DefaultWIFIBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "Default", "DEFAULT WIFI\r\n", null, false);
+        }
+
+        private void LoadBlueBtn_Click(object sender, RoutedEventArgs e)
+        {
+            deviceSetAndRead = "bluetooth";
+            SocketConnectAndSendCmd(getChannel(), "DV", "SIZE BT\r\n", "READ BT\r\n", false);
+        }
+
+        private void WriteBlueBtn_Click(object sender, RoutedEventArgs e)
+        {
+            deviceSetAndRead = "bluetooth";
+            SocketConnectAndSendCmd(getChannel(), "SetDevice", null, null, false);
+        }
+
+        private void DefaultBlueBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "Default", "DEFAULT BT\r\n", null, false);
+        }
+
+        private void QueryBTMacBtn_Click(object sender, RoutedEventArgs e)
+        {
+            SocketConnectAndSendCmd(getChannel(), "ReceiveString", "READ BTMAC\r\n", null, false);
+        }
+
+        private void ReadRS232Btn_Click(object sender, RoutedEventArgs e)
+        {
+            deviceSetAndRead = "rs232";
+            SocketConnectAndSendCmd(getChannel(), "DV", "SIZE RS232\r\n", "READ RS232\r\n", false);
+        }
+
+        private void SendFileBtn_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            if (dialog.ShowDialog() == true)
+            {
+                binData = File.ReadAllBytes(dialog.FileName);
+                SocketConnectAndSendCmd(getChannel(), "File", null, null, false);
+            }
         }
 
 
