@@ -132,10 +132,9 @@ namespace PirnterUtility
                         else
                             System.Threading.Thread.Sleep(1000);
                    
-                        // This busy-waits on the UI thread for as long as the send has not
-                        // reported success. It leaves the loop only through the Wi-Fi break. In
-                        // the non-Wi-Fi case it keeps re-enabling the buttons without exiting.
-                        while (!returnSignal)
+                        // Runs once when the send has not reported success: a sent Wi-Fi write
+                        // starts the countdown, any other sent write enables the buttons again.
+                        if (!returnSignal)
                         {
 
                             // For a Wi-Fi write, the buttons stay disabled and a countdown timer
@@ -147,7 +146,6 @@ namespace PirnterUtility
                                 EnableOrDisableBtn(false);
                                 AlernDialog myDialog = new AlernDialog();
                                 widowInitial(myDialog);
-                                break;
                             }
                             else if (SocketConnect.isSettingOK && !isSetWIFI)
                                 EnableOrDisableBtn(true);
