@@ -1033,9 +1033,10 @@ namespace PirnterUtility
             {
                 for (int i = 1; i < 255; i++)
                 {
+                    string address = prefix + i;
                     try
                     {
-                        if (pinger.Send(prefix + i, 100).Status != IPStatus.Success)
+                        if (pinger.Send(address, 100).Status != IPStatus.Success)
                             continue;
                     }
                     catch (PingException)
@@ -1044,8 +1045,8 @@ namespace PirnterUtility
                     }
                     byte[] mac = new byte[6];
                     int macLength = mac.Length;
-                    int ip = BitConverter.ToInt32(IPAddress.Parse(prefix + i).GetAddressBytes(), 0);
-                    Device device = new Device { DeviceType = "ethernet", EthernetIP = prefix + i };
+                    int ip = BitConverter.ToInt32(IPAddress.Parse(address).GetAddressBytes(), 0);
+                    Device device = new Device { DeviceType = "ethernet", EthernetIP = address };
                     if (SendARP(ip, 0, mac, ref macLength) == 0)
                         device.EthernetMac = BitConverter.ToString(mac, 0, macLength);
                     lock (pingDeviceList)
