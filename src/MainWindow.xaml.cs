@@ -615,9 +615,8 @@ namespace PirnterUtility
                     RegistryKey deviceKey = rk3.OpenSubKey(k + "\\Device Parameters");
                     foreach (Device device in deviceList)
                     {
-                        // This throws for a device with no description, since those are created
-                        // with USBPortDescritption left null.
-                        if (device.USBPortDescritption.Replace(" ", "_").Contains(s))
+                        // Devices with no description (USBPortDescritption left null) are skipped.
+                        if (device.USBPortDescritption != null && device.USBPortDescritption.Replace(" ", "_").Contains(s))
                         {
                             device.USBPortName = (String)deviceKey.GetValue("PortName");
                         }
