@@ -690,7 +690,7 @@ namespace PirnterUtility
                     if (ports[i] == ports[k])
                     {
                         //duplicate
-                        ports.Remove(ports[i]);
+                        ports.RemoveAt(k--);
                     }
             }
 
