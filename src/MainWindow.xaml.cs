@@ -540,7 +540,9 @@ namespace PirnterUtility
                 foreach (String s in sNames)
                 {
 
-                    String deviceInstance = (String)rk.OpenSubKey(s).GetValue("DeviceInstance");
+                    RegistryKey entryKey = rk.OpenSubKey(s);
+                    String deviceInstance = (String)entryKey.GetValue("DeviceInstance");
+                    entryKey.Close();
                     String sn = null;
                     String vidpid = null;
                     vidpid = deviceInstance.Split(new char[] { '\\' })[1];
@@ -574,6 +576,7 @@ namespace PirnterUtility
                             descrition = (String)deviceKey.GetValue("Port Description");
                             Device device = new Device { DeviceType = "usb", USBSN = sn, USBPortDescritption = descrition, USBDeviceInstance = deviceInstance, USBVIDPID = vidpid, USBisLinked = isLinked, USBPortName = "USB" + port.ToString("D3") };
                             deviceList.Add(device);
+                            controlKey.Close();
                         }
                     }
                     else if ((deviceKey.GetValue("Port Description")?.ToString() ?? "") == "")
@@ -592,7 +595,9 @@ namespace PirnterUtility
                         Device device = new Device { DeviceType = "usb", USBSN = sn, USBPortDescritption = descrition, USBDeviceInstance = deviceInstance, USBVIDPID = vidpid, USBPortName = "USB" + port.ToString("D3") };
                         deviceList.Add(device);
                     }
+                    deviceKey.Close();
                 }
+                rk.Close();
             }
 
         }
@@ -648,6 +653,7 @@ namespace PirnterUtility
 
                     }
                 }
+                rk.Close();
             }
         }
         /*更新view的USB訊息*/
@@ -853,6 +859,7 @@ namespace PirnterUtility
                         Console.WriteLine(USBpath);
 
                     }
+                    rk.Close();
                 }
 
 
