@@ -931,7 +931,6 @@ namespace PirnterUtility
         {
             //add the Selected Language into current Resource
 
-            CultureInfo ci = CultureInfo.CurrentCulture;
             ResourceDictionary dict = null;
             try
             {
