@@ -641,7 +641,7 @@ namespace PirnterUtility
                 int count = (int)rk.GetValue("Count");
                 if (count != 0)
                 {
-                    for (int i = 0; i < (int)rk.GetValue("Count"); i++)
+                    for (int i = 0; i < count; i++)
                     {
                         Console.WriteLine(rk.GetValue(i.ToString()));
                         foreach (Device device in deviceList)
