@@ -543,10 +543,8 @@ namespace PirnterUtility
                     RegistryKey entryKey = rk.OpenSubKey(s);
                     String deviceInstance = (String)entryKey.GetValue("DeviceInstance");
                     entryKey.Close();
-                    String sn = null;
-                    String vidpid = null;
-                    vidpid = deviceInstance.Split(new char[] { '\\' })[1];
-                    sn = deviceInstance.Split(new char[] { '\\' })[2];
+                    String vidpid = deviceInstance.Split(new char[] { '\\' })[1];
+                    String sn = deviceInstance.Split(new char[] { '\\' })[2];
                     RegistryKey deviceKey = rk.OpenSubKey(s + "\\#\\Device Parameters");
                     String descrition = null;
                     int port = 0;
